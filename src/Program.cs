@@ -18,7 +18,7 @@ class Program {
 					Match M = Regex.Match(Content, $@"rayfin\.rom\.version=((\d+\.\d+(?:\.\d+)?(?:-\w+)?)(?:\+\w+)?)");
 					if (M.Success) {
 						AppVersion = M.Groups[2].Value;
-						RomVersion = M.Groups[1].Value;
+						RomVersion = M.Groups[2].Value;
 						break;
 					}
 				}
@@ -34,8 +34,7 @@ class Program {
 		}
 		else {
 			Console.WriteLine($@"Specified App Version: {args[0]}");
-			// args[0] is inserted unescaped, so quotes or backslashes in it yield invalid JSON.
-			FileContent = "{\n    \"AppVersion\": \"" + args[0] + "\",\n    \"RomVersion\": \"" + RomVersion + "\"\n}";
+			FileContent = "{\n    \"AppVersion\": \"" + args[0].Replace("\\", "\\\\").Replace("\"", "\\\"") + "\",\n    \"RomVersion\": \"" + RomVersion + "\"\n}";
 		}
 		Console.WriteLine($@"Writing Json");
 		File.WriteAllText(@"ExpectedVersions.json", FileContent);
