@@ -11,7 +11,8 @@ class Program {
 		using (ZipArchive Zip = ZipFile.Open(RomZip.FullName, ZipArchiveMode.Read)) {
 			foreach (var Entry in Zip.Entries) {
 				if (Entry.Name == "build.prop") {
-					var Content = new StreamReader(Entry.Open()).ReadToEnd();
+					using StreamReader Reader = new(Entry.Open());
+					var Content = Reader.ReadToEnd();
 					// Group 1 is the full version including any "+build" suffix; group 2 drops
 					// that suffix. Example: "1.4.2-beta+abc" gives ROM "1.4.2-beta" and app
 					// "1.4.2-beta".
